@@ -9,6 +9,7 @@ public class Constant : MonoBehaviour
     {
         Swipe,
         Gyro,
+        UNCHECKED,
     }
 
     // Achievement reward type.

@@ -1,8 +1,7 @@
-using StageData;
 using UnityEngine;
 
 /// <summary>
-/// Imports StageData but declares no members.
+/// Declares no members.
 /// </summary>
 public class MapGenerator : MonoBehaviour
 {

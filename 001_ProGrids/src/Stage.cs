@@ -151,7 +151,7 @@ public class Stage : MonoBehaviour {
 				break;
 
 			// Haptics resume and listeners receive the shape the ball now stands on.
-			case State.Idle:
+			case State.Idle: {
 				StageShape currentShape = m_Shapes[m_CurrentIndex];
 				currentShape.gameObject.SetActive(true);
 
@@ -161,6 +161,7 @@ public class Stage : MonoBehaviour {
 
 				onShapeChanged(currentShape);
 				break;
+				}
 
 			case State.FallFromShape: {
 					StageShape currentShape = m_Shapes[m_CurrentIndex];

@@ -42,9 +42,9 @@ public class StageContinuous : MonoBehaviour
     private PlayerControl m_PlayerControl = null;
     private StageShape m_GoalShape;
 
-    private StageBuilder.StageInfo currentStageInfo = null;
-    private StageBuilder.ShapeIndex currentShapeIndex = null;
-    private StageBuilder.ShapeIndex nextShapeIndex = null;
+    private StageBuilder.StageInfo currentStageInfo;
+    private StageBuilder.ShapeIndex currentShapeIndex;
+    private StageBuilder.ShapeIndex nextShapeIndex;
 
     private bool m_bGoal;
     private float m_FallFromShapeY;

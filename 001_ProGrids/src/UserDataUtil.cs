@@ -428,7 +428,7 @@ public class UserDataUtil : MonoBehaviour
 
 	public static int GetEnvironmentId(){
 
-		return (int)eEnvId.Offline;
+		return userData.environmentId;
 	}
 	public static void SetEnvironmentId(int id){
 		userData.environmentId = id;

@@ -2,6 +2,27 @@ using UnityEngine;
 
 namespace ProGrids {
 
+	public enum Axis
+	{
+		X,
+		Y,
+		Z,
+		NegX,
+		NegY,
+		NegZ
+	}
+
+	public enum SnapUnit
+	{
+		Meter,
+		Centimeter,
+		Millimeter,
+		Inch,
+		Foot,
+		Yard,
+		Parsec
+	}
+
 	/**
 	 * Helpers for Axis and SnapUnit values.
 	 */
