@@ -172,7 +172,7 @@ public class JobTests
 		Play.InNewProcess(GetType(), nameof(StartAgain), folder);
 	}
 
-	public static void StartAgain(string folder)
+	internal static void StartAgain(string folder)
 	{
 		var screen = Play.Start(folder).Screen();
 		Assert.Contains("Level: 2", screen);

@@ -25,7 +25,7 @@ static class Play
 	public static void InNewProcess(Type type, string method, params object[] args)
 	{
 		var copy = new NewProcess().LoadFromAssemblyPath(typeof(Play).Assembly.Location).GetType(type.FullName);
-		var m = copy.GetMethod(method);
+		var m = copy.GetMethod(method, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
 		try { m.Invoke(m.IsStatic ? null : Activator.CreateInstance(copy), args); }
 		catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
 	}

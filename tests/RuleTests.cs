@@ -38,7 +38,7 @@ public class RuleTests
 		Play.InNewProcess(GetType(), nameof(LoadCorrupt), folder);
 	}
 
-	public static void LoadSaved(string folder)
+	internal static void LoadSaved(string folder)
 	{
 		Application.persistentDataPath = folder;
 		UserDataUtil.Load();
@@ -52,7 +52,7 @@ public class RuleTests
 		Assert.Equal(new[] { 2 }, UserDataUtil.GetUserLevelData(7).gotCrystals);
 	}
 
-	public static void LoadCorrupt(string folder)
+	internal static void LoadCorrupt(string folder)
 	{
 		Application.persistentDataPath = folder;
 		Assert.Throws<System.Security.Cryptography.CryptographicException>(UserDataUtil.Load);
