@@ -62,7 +62,7 @@ namespace Host
 			return box;
 		}
 
-		/// <summary>A 6x6 floor whose top is at y 0; the goal lies past its +x edge, over a floor that only the last shape shows.</summary>
+		/// <summary>A 6x6 floor whose top is at y 0; the goal lies past its +x edge, over a walled floor that only the last shape shows.</summary>
 		static GameObject Shape(string name)
 		{
 			var root = Obj(name);
@@ -76,6 +76,8 @@ namespace Host
 			Box(goal, Vector3.zero, new Vector3(4, 4, 4), true);
 			var bottom = Obj("GoalBottom", container, new Vector3(5, -3.5f, 0));
 			Box(bottom, Vector3.zero, new Vector3(4, 1, 4));
+			foreach (var (center, size) in new[] { (new Vector3(2.25f, 1, 0), new Vector3(0.5f, 3, 5)), (new Vector3(0, 1, 2.25f), new Vector3(4, 3, 0.5f)), (new Vector3(0, 1, -2.25f), new Vector3(4, 3, 0.5f)) })
+				Box(bottom, center, size);
 			Mesh(bottom, "BaseFlat");
 			Obj("FlagPosition", container, new Vector3(5, 0, 0)).AddComponent<FlagPosition>();
 			Obj("CrystalPosition1", container, new Vector3(1.5f, 0.5f, 0)).AddComponent<CrystalPosition>();

@@ -26,6 +26,19 @@ namespace Host
 			return gauge;
 		}
 
+		/// <summary>The parts both shops hold: the progress text, Back, and the detail of a locked achievement.</summary>
+		static void ShopParts(MonoBehaviour shop)
+		{
+			Set(shop, "m_Progress", Label("txtShopProgress", shop.transform));
+			Btn("btnBack", shop.transform, shop, "OnBack");
+			var detail = Obj("Detail", shop.transform).transform;
+			Set(shop, "m_Detail", detail);
+			Set(shop, "m_DetailImage", Add<Image>("DetailImage", detail));
+			Set(shop, "m_DetailDescription", Label("txtDescription", detail));
+			Set(shop, "m_DetailProgress", Label("txtDetailProgress", detail));
+			Btn("btnOK", detail, shop, "OnDetailOkClick");
+		}
+
 		static void GameMainScene()
 		{
 			var content = Add<GameContent>("GameContent");
@@ -113,14 +126,7 @@ namespace Host
 			var shopContent = Obj("Content", shop.transform).transform;
 			Set(shop, "m_Content", shopContent);
 			Set(shop, "m_Wrap", Obj("Wrap", shopContent).transform);
-			Set(shop, "m_Progress", Label("txtShopProgress", shop.transform));
-			Btn("btnBack", shop.transform, shop, "OnBack");
-			var detail = Obj("Detail", shop.transform).transform;
-			Set(shop, "m_Detail", detail);
-			Set(shop, "m_DetailImage", Add<Image>("DetailImage", detail));
-			Set(shop, "m_DetailDescription", Label("txtDescription", detail));
-			Set(shop, "m_DetailProgress", Label("txtDetailProgress", detail));
-			Btn("btnOK", detail, shop, "OnDetailOkClick");
+			ShopParts(shop);
 
 			// Second shop, with scenery: reached only by an ABTest edit.
 			var shopB = Add<ShopB>("ShopB");
@@ -131,7 +137,7 @@ namespace Host
 			Set(shopB, "m_Content", shopBContent);
 			Set(shopB, "m_PlayeView", Obj("PlayerView", shopBContent).transform);
 			Set(shopB, "m_EnvironmentView", Obj("EnvironmentView", shopBContent).transform);
-			Set(shopB, "m_Progress", Label("txtShopProgress", shopB.transform));
+			ShopParts(shopB);
 			foreach (var tab in new[] { "TabPlayer", "TabEnvironment" })
 			{
 				var skinTab = Add<SkinTabButton>(tab, shopB.transform);
@@ -140,13 +146,6 @@ namespace Host
 				Set(skinTab, "m_Disable", Add<Image>("Disable", skinTab.transform));
 				Set(shopB, "m_" + tab, skinTab);
 			}
-			Btn("btnBack", shopB.transform, shopB, "OnBack");
-			var detailB = Obj("Detail", shopB.transform).transform;
-			Set(shopB, "m_Detail", detailB);
-			Set(shopB, "m_DetailImage", Add<Image>("DetailImage", detailB));
-			Set(shopB, "m_DetailDescription", Label("txtDescription", detailB));
-			Set(shopB, "m_DetailProgress", Label("txtDetailProgress", detailB));
-			Btn("btnOK", detailB, shopB, "OnDetailOkClick");
 
 			var popup = Add<UnlockPopup>("UnlockPopup");
 			((RectTransform)popup.transform).anchoredPosition = new Vector2(0, 110);
