@@ -7,7 +7,6 @@ namespace VLB
 	{
 		public float alphaInside = 1, coneRadiusStart = 0.1f, fadeEnd = 3, spotAngle = 35;
 		public Color color = Color.white;
-		public int updates;
-		public void UpdateAfterManualPropertyChange() { updates++; }
+		public void UpdateAfterManualPropertyChange() { }
 	}
 }
