@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
@@ -104,8 +103,7 @@ namespace Host
 				text.AppendLine((label.name == "Text" ? label.transform.parent.name + "/" : string.Empty) + label.name + ": " + label.text);
 			var names = shown.Where(g => g.GetComponent<Button>() is Button b && b.enabled && b.interactable && b.onClick.HasListeners || g.GetComponent<IPointerClickHandler>() != null)
 				.Select(g => g.name).ToList();
-			var seen = new Dictionary<string, int>();
-			var buttons = names.Select(n => { seen[n] = seen.TryGetValue(n, out int k) ? k + 1 : 1; return names.Count(x => x == n) > 1 ? n + "#" + seen[n] : n; });
+			var buttons = names.Select((n, i) => names.Count(x => x == n) > 1 ? n + "#" + names.Take(i + 1).Count(x => x == n) : n);
 			text.AppendLine("buttons: " + string.Join(" ", buttons));
 			if (shown.Any(g => g.name == "Notification")) text.AppendLine("notification dot shown");
 			var popup = shown.Select(g => g.GetComponent<UnlockPopup>()).FirstOrDefault(p => p != null);

@@ -44,8 +44,13 @@ namespace UnityEngine
 		internal static void Send(Component c, string name, params object[] args)
 		{
 			var m = c is MonoBehaviour ? Message(c.GetType(), name) : null;
-			if (m == null) return;
-			try { m.Invoke(c, args); }
+			if (m != null) Invoke(m, c, args);
+		}
+
+		/// <summary>Calls a script's method; what it throws passes on as it is.</summary>
+		internal static void Invoke(MethodInfo m, object target, object[] args)
+		{
+			try { m.Invoke(target, args); }
 			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
 		}
 
@@ -63,12 +68,12 @@ namespace UnityEngine
 				foreach (var c in g.m_Components.ToList()) Awake(c);
 		}
 
-		static List<Behaviour> Active() =>
-			All().Where(g => g.activeInHierarchy).SelectMany(g => g.m_Components).OfType<MonoBehaviour>().Where(b => b.enabled && !b.m_Destroyed).ToList<Behaviour>();
+		/// <summary>The components of type T on every object active in the scene.</summary>
+		internal static List<T> Components<T>() => All().Where(g => g.activeInHierarchy).SelectMany(g => g.m_Components).OfType<T>().ToList();
 
 		static void Call(string message)
 		{
-			foreach (var b in Active())
+			foreach (var b in Components<MonoBehaviour>().Where(b => b.enabled && !b.m_Destroyed))
 			{
 				if (!b.m_Started) { b.m_Started = true; Send(b, "Start"); }
 				if (message != null && b.isActiveAndEnabled && !b.m_Destroyed) Send(b, message);
@@ -144,11 +149,7 @@ namespace UnityEngine
 
 		static GameObject CopyTree(GameObject source, Dictionary<Object, Object> map)
 		{
-			bool wasAsset = s_LoadingAsset;
-			s_LoadingAsset = true;
 			var go = new GameObject(source.name, source.transform is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]);
-			s_LoadingAsset = wasAsset;
-			go.m_Template = false;
 			go.tag = source.tag;
 			go.SetActive(source.activeSelf);
 			var t = go.transform; var st = source.transform;

@@ -29,14 +29,18 @@ namespace UnityEngine
 		public Vector3 center;
 		public Vector3 size = Vector3.one;
 
+		internal Vector3 HalfExtents
+		{
+			get { var s = transform.lossyScale; return new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), Math.Abs(size.z * s.z)) / 2; }
+		}
+
 		/// <summary>The point of the box nearest to p, and whether p lies inside it.</summary>
 		internal Vector3 Closest(Vector3 p, out bool inside, out Vector3 up, out float lift)
 		{
 			var t = transform;
 			var c = t.TransformPoint(center);
 			var q = t.rotation;
-			var s = t.lossyScale;
-			var half = new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), Math.Abs(size.z * s.z)) / 2;
+			var half = HalfExtents;
 			var axes = new[] { q * Vector3.right, q * Vector3.up, q * Vector3.forward };
 			var d = p - c;
 			var result = c;
@@ -61,14 +65,11 @@ namespace UnityEngine
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 		static HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
 
-		static List<T> Active<T>() where T : Component =>
-			Engine.All().Where(g => g.activeInHierarchy).SelectMany(g => g.m_Components).OfType<T>().ToList();
-
 		internal static void Step()
 		{
 			float dt = Time.fixedDeltaTime;
-			var boxes = Active<BoxCollider>().Where(b => b.enabled).ToList();
-			foreach (var body in Active<Rigidbody>())
+			var boxes = Engine.Components<BoxCollider>().Where(b => b.enabled).ToList();
+			foreach (var body in Engine.Components<Rigidbody>())
 			{
 				var sphere = body.GetComponent<SphereCollider>();
 				if (sphere == null) continue;
@@ -114,14 +115,13 @@ namespace UnityEngine
 		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance)
 		{
 			var dir = direction.normalized;
-			foreach (var box in Active<BoxCollider>().Where(b => b.enabled && !b.isTrigger))
+			foreach (var box in Engine.Components<BoxCollider>().Where(b => b.enabled && !b.isTrigger))
 			{
 				var t = box.transform;
 				var inv = Quaternion.Inverse(t.rotation);
 				var o = inv * (origin - t.TransformPoint(box.center));
 				var d = inv * dir;
-				var s = t.lossyScale;
-				var half = new Vector3(Math.Abs(box.size.x * s.x), Math.Abs(box.size.y * s.y), Math.Abs(box.size.z * s.z)) / 2;
+				var half = box.HalfExtents;
 				float near = 0, far = maxDistance;
 				bool hit = true;
 				for (int i = 0; i < 3 && hit; i++)

@@ -28,8 +28,7 @@ namespace UnityEngine.Events
 			{
 				if (!target) continue;
 				var m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).First(x => x.Name == method);
-				try { m.Invoke(target, m.GetParameters().Length == 0 ? null : args); }
-				catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+				Engine.Invoke(m, target, m.GetParameters().Length == 0 ? null : args);
 			}
 		}
 	}
