@@ -25,8 +25,12 @@ namespace Host
 			{
 				case "Shape/Shape_Flag": return Mesh(Obj("Shape_Flag"), "BaseFlag").gameObject;
 				case "Crystal/Crystal_diamond": return Crystal();
-				case "FX/GoalParticle":
-				case "FX/CrystalParticle": return Add<ParticleSystem>(path).gameObject;
+				case "FX/GoalParticle": return Add<ParticleSystem>(path).gameObject;
+				case "FX/CrystalParticle":
+					var particle = Add<ParticleSystem>(path);
+					particle.duration = 1;
+					particle.gameObject.AddComponent<ParticleDestroy>();
+					return particle.gameObject;
 				case "FX/GoalLight":
 					var light = Add<GoalLight>("GoalLight");
 					Add<VolumetricLightBeam>("Beam Geometry", light.transform);

@@ -63,6 +63,7 @@ namespace Host
 			var hud = Add<Hud>("Hud");
 			content.hud = hud;
 			var safe = Obj("SafeArea", hud.transform).transform;
+			Set(safe.gameObject.AddComponent<SafeAreaResize>(), "safeAreaContent", safe);
 			Label("Score", safe);
 			Label("BestScore", safe);
 			Label("Text", Add<Image>("Crystal", safe).transform);

@@ -73,38 +73,36 @@ namespace UnityEngine
 		public void Clear() { }
 	}
 
+	/// <summary>Nothing is drawn, so colour keys and gradients keep nothing.</summary>
 	public struct GradientColorKey
 	{
-		public Color color; public float time;
-		public GradientColorKey(Color color, float time) { this.color = color; this.time = time; }
+		public GradientColorKey(Color color, float time) { }
 	}
 
 	public struct GradientAlphaKey
 	{
-		public float alpha, time;
-		public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
+		public GradientAlphaKey(float alpha, float time) { }
 	}
 
 	public class Gradient
 	{
-		public GradientColorKey[] colorKeys = new GradientColorKey[0];
-		public GradientAlphaKey[] alphaKeys = new GradientAlphaKey[0];
-		public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys) { this.colorKeys = colorKeys; this.alphaKeys = alphaKeys; }
+		public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys) { }
 	}
 
 	public class ParticleSystem : Component
 	{
 		public bool isPlaying { get; private set; }
-		public Gradient colorGradient;
-		public void Play() => isPlaying = true;
+		/// <summary>Seconds that one play lasts; alive from Play until then, or until Stop.</summary>
+		public float duration;
+		float m_End;
+		public void Play() { isPlaying = true; m_End = Time.time + duration; }
 		public void Stop() => isPlaying = false;
-		public bool IsAlive() => isPlaying;
-		public ColorOverLifetimeModule colorOverLifetime => new ColorOverLifetimeModule { system = this };
+		public bool IsAlive() => isPlaying && Time.time < m_End;
+		public ColorOverLifetimeModule colorOverLifetime => new ColorOverLifetimeModule();
 
 		public struct ColorOverLifetimeModule
 		{
-			internal ParticleSystem system;
-			public Gradient color { get => system.colorGradient; set => system.colorGradient = value; }
+			public Gradient color;
 		}
 	}
 
