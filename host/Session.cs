@@ -31,12 +31,15 @@ namespace Host
 
 		public void Wait(float seconds) => Frames((int)Math.Round(seconds / Time.deltaTime));
 
-		/// <summary>Clicks the Nth (from 1) active object of that name: its button, else its click handler.</summary>
+		/// <summary>An enabled, interactable button with listeners, or a click handler.</summary>
+		static bool Clickable(GameObject g) => g.GetComponent<Button>() is Button b && b.enabled && b.interactable && b.onClick.HasListeners || g.GetComponent<IPointerClickHandler>() != null;
+
+		/// <summary>Clicks the Nth (from 1) clickable active object of that name: its button, else its click handler.</summary>
 		public bool Tap(string name)
 		{
 			int n = 1, hash = name.LastIndexOf('#');
 			if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n)) name = name.Substring(0, hash);
-			var target = Engine.All().Where(g => g.activeInHierarchy && g.name == name).Skip(n - 1).FirstOrDefault();
+			var target = Engine.All().Where(g => g.activeInHierarchy && g.name == name && Clickable(g)).Skip(n - 1).FirstOrDefault();
 			if (target == null) return false;
 			var button = target.GetComponent<Button>();
 			if (button != null) button.onClick.Invoke();
@@ -82,7 +85,7 @@ namespace Host
 				case "wait" when numbers: Wait(a); break;
 				case "swipe" when numbers && words.Length == 3: Swipe(a, b); break;
 				case "tap" when words.Length == 2:
-					if (!Tap(words[1])) return "no active object named " + words[1];
+					if (!Tap(words[1])) return "nothing clickable is named " + words[1];
 					break;
 				case "key" when words.Length == 2 && words[1] == "escape": Key(KeyCode.Escape); break;
 				case "show": break;
@@ -101,8 +104,7 @@ namespace Host
 			var shown = Engine.All().Where(g => g.activeInHierarchy).ToList();
 			foreach (var label in shown.Select(g => g.GetComponent<Text>()).Where(t => t != null && t.enabled && t.color.a > 0 && t.text.Length > 0))
 				text.AppendLine((label.name == "Text" ? label.transform.parent.name + "/" : string.Empty) + label.name + ": " + label.text);
-			var names = shown.Where(g => g.GetComponent<Button>() is Button b && b.enabled && b.interactable && b.onClick.HasListeners || g.GetComponent<IPointerClickHandler>() != null)
-				.Select(g => g.name).ToList();
+			var names = shown.Where(Clickable).Select(g => g.name).ToList();
 			var buttons = names.Select((n, i) => names.Count(x => x == n) > 1 ? n + "#" + names.Take(i + 1).Count(x => x == n) : n);
 			text.AppendLine("buttons: " + string.Join(" ", buttons));
 			if (shown.Any(g => g.name == "Notification")) text.AppendLine("notification dot shown");
@@ -112,8 +114,9 @@ namespace Host
 			if (ball != null) text.AppendLine("ball: " + ball.transform.position);
 			foreach (var goal in shown.Select(g => g.GetComponent<Goal>()).Where(g => g != null)) text.AppendLine("goal: " + Where(goal));
 			foreach (var crystal in shown.Select(g => g.GetComponent<Crystal>()).Where(g => g != null)) text.AppendLine("crystal: " + Where(crystal));
-			text.AppendLine(string.Format("sdk: banner {0}, premium {1}, last ad: {2}, store: {3}, gdpr settings {4}",
-				VoodooSauce.BannerShown ? "shown" : "hidden", VoodooSauce.IsPremium() ? "on" : "off", VoodooSauce.LastAd, VoodooSauce.LastStoreAnswer, VoodooSauce.GdprSettingsShown ? "open" : "closed"));
+			text.AppendLine(string.Format("sdk: banner {0}, premium {1}, last ad: {2}, store: {3}, gdpr banner {4}, gdpr settings {5}",
+				VoodooSauce.BannerShown ? "shown" : "hidden", VoodooSauce.IsPremium() ? "on" : "off", VoodooSauce.LastAd, VoodooSauce.LastStoreAnswer,
+				VoodooSauce.GdprBannerShown ? "shown" : "hidden", VoodooSauce.GdprSettingsShown ? "open" : "closed"));
 			return text.ToString();
 		}
 	}

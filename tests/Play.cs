@@ -51,7 +51,7 @@ static class Play
 		{
 			screen = session.Do(action);
 			Assert.DoesNotContain("unknown action", screen);
-			Assert.DoesNotContain("no active object", screen);
+			Assert.DoesNotContain("nothing clickable", screen);
 		}
 		return screen;
 	}
