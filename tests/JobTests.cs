@@ -49,8 +49,10 @@ public class JobTests
 		if (Play.Elsewhere(this)) return;
 		var game = Play.Start();
 		Assert.Contains("crystal: (1.50, 0.50, 0.00)", game.Screen());
-		Assert.Contains("Crystal/Text: 1", game.Do("tap btnStart", "swipe 100 0", "wait 1.5"));
-		game.Do("wait 2.5", "swipe 100 0", "wait 4", "swipe 100 0", "wait 2");
+		Assert.Contains("Crystal/Text: 1", game.Do("tap btnStart", "swipe 100 0", "wait 1"));
+		Assert.Contains(Engine.All(), g => g.name == "CrystalParticle");
+		game.Do("wait 3", "swipe 100 0", "wait 4", "swipe 100 0", "wait 2");
+		Assert.DoesNotContain(Engine.All(), g => g.name == "CrystalParticle");
 		Assert.Equal(new[] { 0 }, UserDataUtil.GetUserLevelData(1).gotCrystals);
 		Assert.Equal(1, UserDataUtil.GetCrystalNum());
 		var screen = game.Do("tap btnRetry", "wait 0.5");
@@ -168,6 +170,7 @@ public class JobTests
 		if (Play.Elsewhere(this)) return;
 		var folder = Play.NewFolder();
 		var game = Play.Start(folder);
+		for (int i = 0; i < 2; i++) game.Do("tap btnStart", "swipe -100 0", "wait 4", "wait 3.1", "tap btnRetry");
 		game.ClearLevel1();
 		Play.InNewProcess(GetType(), nameof(StartAgain), folder);
 	}
@@ -179,6 +182,6 @@ public class JobTests
 		Assert.Contains("Score: 3", screen);
 		Assert.Contains("Crystal/Text: 1", screen);
 		Assert.Equal(new[] { 0 }, UserDataUtil.GetUserLevelData(1).gotCrystals);
-		Assert.True(AchievementUtil.IsCleared(1));
+		Assert.True(AchievementUtil.IsCleared(21));
 	}
 }

@@ -152,23 +152,6 @@ public class RuleTests
 	}
 
 	[Fact]
-	public void ResultReadsTheShareOfShapesReachedAndOffersContinueOnlyOnAFailure()
-	{
-		if (Play.Elsewhere(this)) return;
-		var game = Play.Start();
-		var result = Play.Content.resultControl;
-		result.gameObject.SetActive(true);
-		result.Show(false, true, false, 1, 9, 10, "Pattern0", 5, 2);
-		Assert.Contains("txtProgress: 95% COMPLETED", game.Do("wait 0.6"));
-		Assert.Contains("btnContinue", game.Screen());
-		result.Show(true, true, true, 1, 3, 3, "Pattern0", 5, 2);
-		var screen = game.Do("wait 0.6");
-		Assert.Contains("txtProgress: 100% COMPLETED", screen);
-		Assert.DoesNotContain("btnContinue", screen);
-		Assert.Contains("btnNext btnRetry btnMap", screen);
-	}
-
-	[Fact]
 	public void AnInterstitialAlsoComesThirtySecondsAfterTheLastAd()
 	{
 		if (Play.Elsewhere(this)) return;

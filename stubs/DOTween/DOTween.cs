@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 namespace DG.Tweening
 {
-	public enum Ease { Unset, Linear, OutQuad, OutQuart }
+	public enum Ease { Linear, OutQuad, OutQuart }
 	public enum LoopType { Restart, Yoyo }
 	public enum PathType { Linear, CatmullRom }
 	public enum PathMode { Ignore, Full3D, TopDown2D, Sidescroller2D }

@@ -24,7 +24,6 @@ namespace UnityEngine
 	{
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) : this(x, y, 0) { }
 		public static Vector3 zero => new Vector3(0, 0, 0);
 		public static Vector3 one => new Vector3(1, 1, 1);
 		public static Vector3 up => new Vector3(0, 1, 0);
@@ -167,10 +166,8 @@ namespace UnityEngine
 		public const float Deg2Rad = (float)(Math.PI / 180);
 		public const float Rad2Deg = (float)(180 / Math.PI);
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
 		public static float Clamp01(float v) => Clamp(v, 0f, 1f);
 		public static float Min(float a, float b) => Math.Min(a, b);
-		public static float Max(float a, float b) => Math.Max(a, b);
 		public static float Abs(float v) => Math.Abs(v);
 		public static float Floor(float v) => (float)Math.Floor(v);
 		public static int FloorToInt(float v) => (int)Math.Floor(v);
@@ -189,7 +186,6 @@ namespace UnityEngine
 	{
 		static readonly System.Random s_Random = new System.Random();
 		public static int Range(int min, int max) => max <= min ? min : s_Random.Next(min, max);
-		public static float Range(float min, float max) => min + (float)s_Random.NextDouble() * (max - min);
 	}
 
 	public static class ColorUtility

@@ -28,7 +28,6 @@ namespace UnityEngine
 
 		public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original, null);
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-		public static Object Instantiate(Object original) => Instantiate(original, null);
 		public static Object Instantiate(Object original, Transform parent)
 		{
 			var source = original as GameObject ?? ((Component)original).gameObject;
@@ -57,7 +56,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public Transform transform { get; private set; }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -110,7 +108,6 @@ namespace UnityEngine
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
 		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 		public bool CompareTag(string t) => gameObject.CompareTag(t);
-		public Component GetComponent(Type type) => gameObject.GetComponent(type);
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 		public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
@@ -201,10 +198,7 @@ namespace UnityEngine
 		}
 
 		public Vector3 lossyScale => m_Parent == null ? localScale : Vector3.Scale(m_Parent.lossyScale, localScale);
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 forward => rotation * Vector3.forward;
-		public Vector3 up => rotation * Vector3.up;
-		public Vector3 right => rotation * Vector3.right;
 
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{

@@ -10,7 +10,6 @@ namespace UnityEngine
 	{
 		public Vector3 velocity;
 		public bool isKinematic;
-		public bool useGravity = true;
 	}
 
 	public class Collider : Component
@@ -77,7 +76,7 @@ namespace UnityEngine
 				var p = body.transform.position;
 				if (!body.isKinematic)
 				{
-					if (body.useGravity) body.velocity += gravity * dt;
+					body.velocity += gravity * dt;
 					p += body.velocity * dt;
 					foreach (var box in boxes.Where(b => !b.isTrigger))
 					{

@@ -13,7 +13,6 @@ namespace UnityEngine.Events
 		internal List<(Object target, string method)> m_Persistent = new List<(Object, string)>();
 
 		public void AddPersistentListener(Object target, string method) => m_Persistent.Add((target, method));
-		public int GetPersistentEventCount() => m_Persistent.Count;
 
 		internal UnityEventBase Copy(Func<Object, Object> remap)
 		{
@@ -37,7 +36,6 @@ namespace UnityEngine.Events
 	{
 		Action m_Calls;
 		public void AddListener(Action call) => m_Calls += call;
-		public void RemoveListener(Action call) => m_Calls -= call;
 		public void Invoke() { InvokePersistent(new object[0]); m_Calls?.Invoke(); }
 		public bool HasListeners => m_Persistent.Count > 0 || m_Calls != null;
 	}
@@ -46,7 +44,6 @@ namespace UnityEngine.Events
 	{
 		Action<T> m_Calls;
 		public void AddListener(Action<T> call) => m_Calls += call;
-		public void RemoveListener(Action<T> call) => m_Calls -= call;
 		public void Invoke(T arg) { InvokePersistent(new object[] { arg }); m_Calls?.Invoke(arg); }
 	}
 }

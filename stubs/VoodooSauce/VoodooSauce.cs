@@ -18,22 +18,18 @@ public static class VoodooSauce
 	static bool s_Premium;
 
 	public static bool BannerShown { get; private set; }
-	public static bool CrossPromoShown { get; private set; }
 	public static bool GdprBannerShown { get; private set; }
 	public static bool GdprSettingsShown { get; private set; }
 	public static string LastAd { get; private set; } = "none";
 	public static string LastStoreAnswer { get; private set; } = "none";
-	public static int GamesStarted { get; private set; }
-	public static int AppRaterRequests { get; private set; }
-	public static List<string> Events { get; private set; } = new List<string>();
 
 	public static bool IsPremium() => s_Premium;
-	public static void EnablePremium() { s_Premium = true; HideBanner(); HideCrossPromo(); }
+	public static void EnablePremium() { s_Premium = true; }
 
 	public static void ShowBanner(Action onShown) { BannerShown = !s_Premium; }
 	public static void HideBanner() { BannerShown = false; }
-	public static void ShowCrossPromo(Action onShown) { CrossPromoShown = !s_Premium; }
-	public static void HideCrossPromo() { CrossPromoShown = false; }
+	public static void ShowCrossPromo(Action onShown) { }
+	public static void HideCrossPromo() { }
 
 	/// <summary>No ad is shown here: the callback runs at once.</summary>
 	public static void ShowInterstitial(Action onClosed) { LastAd = "interstitial"; onClosed?.Invoke(); }
@@ -45,10 +41,10 @@ public static class VoodooSauce
 	public static void ShowGDPRSettings() { GdprSettingsShown = true; }
 	public static void RequestGdprApplicability(Action<bool> onAnswer) { onAnswer?.Invoke(true); }
 
-	public static void OnGameStarted() { GamesStarted++; }
-	public static void OnGameFinished(bool levelComplete, float score) { Events.Add(levelComplete ? "game finished: complete" : "game finished: failed"); }
-	public static void TrackCustomEvent(string name, Dictionary<string, object> data) { Events.Add(name); }
-	public static void TryToShowAppRater() { AppRaterRequests++; }
+	public static void OnGameStarted() { }
+	public static void OnGameFinished(bool levelComplete, float score) { }
+	public static void TrackCustomEvent(string name, Dictionary<string, object> data) { }
+	public static void TryToShowAppRater() { }
 
 	public static void RegisterPurchaseDelegate(IPurchaseDelegate d) { s_Delegates.Add(d); }
 	public static void UnregisterPurchaseDelegate(IPurchaseDelegate d) { s_Delegates.Remove(d); }
