@@ -11,7 +11,7 @@ namespace DG.Tweening
 	public enum Ease { Linear, OutQuad, OutQuart }
 	public enum LoopType { Restart, Yoyo }
 	public enum PathType { Linear, CatmullRom }
-	public enum PathMode { Ignore, Full3D, TopDown2D, Sidescroller2D }
+	public enum PathMode { Full3D }
 
 	public abstract class Tween
 	{

@@ -214,7 +214,7 @@ namespace UnityEngine
 	public static class QualitySettings { public static int vSyncCount; }
 	public static class PlayerPrefs { public static void DeleteAll() { } }
 	public static class SleepTimeout { public const int NeverSleep = -1; }
-	public enum ScreenOrientation { Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight }
+	public enum ScreenOrientation { Portrait, PortraitUpsideDown }
 	public enum SystemLanguage { English, Japanese, ChineseSimplified, ChineseTraditional, Korean }
 
 	public class Logger { public bool logEnabled = true; }

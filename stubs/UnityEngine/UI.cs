@@ -60,7 +60,7 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera }
 
 	public class Canvas : Behaviour
 	{

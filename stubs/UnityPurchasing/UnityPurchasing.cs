@@ -4,8 +4,8 @@ using System;
 
 namespace UnityEngine.Purchasing
 {
-	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-	public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+	public enum InitializationFailureReason { }
+	public enum PurchaseFailureReason { PaymentDeclined }
 }
 
 namespace UnityEngine.Purchasing.Security
