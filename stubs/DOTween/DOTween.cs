@@ -153,23 +153,14 @@ namespace DG.Tweening
 
 	public static class ShortcutExtensions
 	{
-		public static Tweener DOFade(this Graphic target, float alpha, float duration)
-		{
-			float from = target.color.a;
-			return new Tweener(duration, e => { var c = target.color; c.a = from + (alpha - from) * e; target.color = c; });
-		}
+		public static Tweener DOFade(this Graphic target, float alpha, float duration) =>
+			DOVirtual.Float(target.color.a, alpha, duration, a => { var c = target.color; c.a = a; target.color = c; });
 
-		public static Tweener DOVerticalNormalizedPos(this ScrollRect target, float value, float duration)
-		{
-			float from = target.verticalNormalizedPosition;
-			return new Tweener(duration, e => target.verticalNormalizedPosition = from + (value - from) * e);
-		}
+		public static Tweener DOVerticalNormalizedPos(this ScrollRect target, float value, float duration) =>
+			DOVirtual.Float(target.verticalNormalizedPosition, value, duration, v => target.verticalNormalizedPosition = v);
 
-		public static Tweener DOAnchorPosY(this RectTransform target, float y, float duration)
-		{
-			float from = target.anchoredPosition.y;
-			return new Tweener(duration, e => { var p = target.anchoredPosition; p.y = from + (y - from) * e; target.anchoredPosition = p; });
-		}
+		public static Tweener DOAnchorPosY(this RectTransform target, float y, float duration) =>
+			DOVirtual.Float(target.anchoredPosition.y, y, duration, v => { var p = target.anchoredPosition; p.y = v; target.anchoredPosition = p; });
 
 		/// <summary>Moves through the points along a Catmull-Rom curve, one equal share of time a segment.</summary>
 		public static Tweener DOPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D, int resolution = 10)
