@@ -86,8 +86,7 @@ public class JobTests
 		game.ClearLevel1();
 		Assert.Contains("Level: 2", game.Do("tap btnNext", "wait 0.5"));
 		Assert.Equal("none", VoodooSauce.LastAd);
-		game.Fail("swipe 100 0");
-		game.Do("wait 3.1", "tap btnRetry");
+		game.FailAndRetry("swipe 100 0");
 		Assert.Equal("none", VoodooSauce.LastAd);
 		game.Fail("swipe 100 0");
 		Assert.Equal(3, UserDataUtil.GetLossesNum());
@@ -122,7 +121,7 @@ public class JobTests
 	{
 		if (Play.Elsewhere(this)) return;
 		var game = Play.Start();
-		for (int i = 0; i < 2; i++) game.Do("tap btnStart", "swipe -100 0", "wait 4", "wait 3.1", "tap btnRetry");
+		for (int i = 0; i < 2; i++) game.FailAndRetry();
 		Assert.Contains("unlock popup shown", game.Fail());
 		Assert.DoesNotContain("unlock popup shown", game.Do("wait 3"));
 		Assert.Contains("notification dot shown", game.Do("tap btnRetry", "wait 0.5"));
@@ -170,7 +169,7 @@ public class JobTests
 		if (Play.Elsewhere(this)) return;
 		var folder = Play.NewFolder();
 		var game = Play.Start(folder);
-		for (int i = 0; i < 2; i++) game.Do("tap btnStart", "swipe -100 0", "wait 4", "wait 3.1", "tap btnRetry");
+		for (int i = 0; i < 2; i++) game.FailAndRetry();
 		game.ClearLevel1();
 		Play.InNewProcess(GetType(), nameof(StartAgain), folder);
 	}

@@ -63,6 +63,13 @@ static class Play
 	/// <summary>Tilts the first shape away from its goal (to the right on level 1), so the ball falls off and the result shows.</summary>
 	public static string Fail(this Session session, string swipe = "swipe -100 0") => session.Do("tap btnStart", swipe, "wait 4");
 
+	/// <summary>Fails, lets the 3 s continue offer run out, and retries.</summary>
+	public static void FailAndRetry(this Session session, string swipe = "swipe -100 0")
+	{
+		session.Fail(swipe);
+		session.Do("wait 3.1", "tap btnRetry");
+	}
+
 	public static T Field<T>(object target, string name) =>
 		(T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
 
