@@ -41,6 +41,8 @@ public class JobTests
 		Assert.Contains("btnNext btnRetry btnMap", screen);
 		Assert.True(Play.Content.goalParticle.isPlaying);
 		Assert.Equal(2, UserDataUtil.GetCurrentLevel());
+		Assert.True(UserDataUtil.IsCleared(1));
+		Assert.False(UserDataUtil.IsCleared(2));
 	}
 
 	[Fact]
@@ -69,6 +71,9 @@ public class JobTests
 		var screen = game.Do("swipe -100 0", "wait 4");
 		Assert.Contains("txtProgress: 50% COMPLETED", screen);
 		Assert.Contains("buttons: Bg btnContinue", screen);
+		VoodooSauce.RewardedVideoRefused = true;
+		Assert.Contains("txtScore: 1", game.Do("tap btnContinue", "wait 0.5"));
+		VoodooSauce.RewardedVideoRefused = false;
 		screen = game.Do("tap btnContinue", "wait 0.5");
 		Assert.Contains("last ad: rewarded video (watched)", screen);
 		Assert.Contains("Score: 1", screen);

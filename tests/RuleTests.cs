@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>The rules the jobs rest on: the save file, days in a row, achievements, level data, colours, the map and the result.</summary>
@@ -149,6 +150,34 @@ public class RuleTests
 		var content = Play.Field<RectTransform>(map, "scrollContent");
 		Assert.Equal(5 * 511 + 1022, content.sizeDelta.y);
 		Assert.Equal("GridBoss", map.GetComponentsInChildren<Map2Grid>()[4].name);
+
+		UserDataUtil.SetCurrentLevel(995);
+		UserDataUtil.Save();
+		SceneManager.LoadScene("Map2");
+		game.Do("wait 0.1");
+		map = Engine.All().Select(g => g.GetComponent<Map2>()).First(m => m != null);
+		Assert.Equal(99 * 511 + 1022, Play.Field<RectTransform>(map, "scrollContent").sizeDelta.y);
+	}
+
+	[Fact]
+	public void ANewTrackIsNotFadedOutByTheFadeBeforeIt()
+	{
+		if (Play.Elsewhere(this)) return;
+		var sound = new GameObject("Sound").AddComponent<SoundManager>();
+		Engine.Step();
+		sound.PlayBgm(new AudioClip(), true);
+		sound.StopBgmWithFadeout();
+		for (int i = 0; i < 25; i++) Engine.Step();
+		var clip = new AudioClip();
+		sound.PlayBgm(clip, true);
+		for (int i = 0; i < 150; i++) Engine.Step();
+		Assert.True(sound.IsPlayingSameAudioClip(clip));
+	}
+
+	[Fact]
+	public void SnapUnitsAreSizedInMeters()
+	{
+		Assert.Equal(.9144f, ProGrids.pg_Enum.SnapUnitValue(ProGrids.SnapUnit.Yard));
 	}
 
 	[Fact]

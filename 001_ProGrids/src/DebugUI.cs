@@ -61,6 +61,7 @@ public class DebugUI : MonoBehaviour
 
             pos++;
         }
+        m_StagePatternList.value = pos;
 
         // Levels are 1-based and the option index is 0-based.
         m_LevelList.value = UserDataUtil.GetCurrentLevel() - 1;

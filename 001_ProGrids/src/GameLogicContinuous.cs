@@ -312,6 +312,7 @@ public class GameLogicContinuous : GameLogicBase
                         }
                         else
                         {
+                            UserDataUtil.SetScore(tempScore);
                             ChangeState(GameState.Result);
                         }
                     });
@@ -478,6 +479,7 @@ public class GameLogicContinuous : GameLogicBase
         // Saving here keeps the reached level even if the app closes mid-run.
         if (UserDataUtil.GetCurrentLevel() != level)
         {
+            this.level = level;
             UserDataUtil.SetCurrentLevel(level);
 
             UserDataUtil.ClearCurrentGotCrystal();

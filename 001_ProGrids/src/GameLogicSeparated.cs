@@ -370,7 +370,7 @@ public class GameLogicSeparated : GameLogicBase
                         }
                         else
                         {
-                            gameContent.resultControl.Show(bCleared, gameContent.stage.GetCurrentIndex() > 0 || tempScore > 0, false, m_TempLevel, reachingShapeIndex, shapeNum, gameContent.stage.GetMaterial(), tempScore, UserDataUtil.GetTempCrystalNum());
+                            gameContent.resultControl.Show(bCleared, gameContent.stage.GetCurrentIndex() > 0 || tempScore > 0, false, m_TempLevel, reachingShapeIndex, shapeNum, gameContent.stage.GetMaterial(), tempScore, UserDataUtil.GetCrystalNum());
                         }
 
                         if (ABTest.IsPositiveDeath())
@@ -414,6 +414,7 @@ public class GameLogicSeparated : GameLogicBase
                         }
                         else
                         {
+                            UserDataUtil.SetScore(tempScore);
                             ChangeState(GameState.Result);
                         }
                     });

@@ -201,7 +201,7 @@ public class GameMain : MonoBehaviour
         // Environment 1 takes its pattern from the level; any other id uses the name "Environment"
         // plus the id, e.g. 3 gives "Environment3".
         string pattern = environmentId == 1 ? StageBuilder.GetMaterialType(gameLogic.GetLevel()) : "Environment" + environmentId;
-        gameContent.stage.SetMaterial(pattern);
+        SetDebugStageMaterial(pattern);
 
         gameContent.hud.SetProgressColor(pattern);
 

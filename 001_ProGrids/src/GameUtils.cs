@@ -95,19 +95,18 @@ public class GameUtils : MonoBehaviour
         // must be authored with Normal materials for this mapping to work.
         for (int i = 0, max = renderers.Length; i < max; i++)
         {
-            // Reading material makes a per-renderer instance whose name still contains the source
-            // name, so the Contains checks still match.
-            if (renderers[i].material.name.Contains("NormalSimple"))
+            // The shared material is read, so checking a name makes no per-renderer copy.
+            if (renderers[i].sharedMaterial.name.Contains("NormalSimple"))
             {
                 // Day time simply
                 renderers[i].material = simpleRoute;
             }
-            else if (renderers[i].material.name.Contains("NormalObject"))
+            else if (renderers[i].sharedMaterial.name.Contains("NormalObject"))
             {
                 // Night time Ball holders.
                 renderers[i].material = objectMaterial;
             }
-            else if (renderers[i].material.name.Contains("NormalFlat"))
+            else if (renderers[i].sharedMaterial.name.Contains("NormalFlat"))
             {
                 // Night time Flat stage.
                 renderers[i].material = flatMaterial;

@@ -35,7 +35,7 @@ public class GoalLight : MonoBehaviour
 
         float prev = 1.0f;
         m_LightBeam.coneRadiusStart = 0f;
-        DOVirtual.Float(1.0f, 0f, 1.6f, (value) =>
+        m_Tweener = DOVirtual.Float(1.0f, 0f, 1.6f, (value) =>
         {
             // Only the change since the last step is applied, so the totals over 1.6 s are fadeEnd
             // +20, spotAngle +180 and height +2.5.

@@ -50,6 +50,12 @@ public class InputManager : MonoBehaviour
 	{
 		UpdateSwipe();
 	}
+
+	// A touch can begin in a frame with no fixed step, so its start is also recorded every frame.
+	private void Update()
+	{
+		if(Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began) m_LastPosition = Input.GetTouch(0).position;
+	}
 	
 	void UpdateGyro()
 	{

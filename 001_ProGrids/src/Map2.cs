@@ -118,13 +118,13 @@ public class Map2 : MonoBehaviour
         int maxIndex = 0;
 
         // Always creates at least five pages, then stops once the page holds levels beyond the
-        // current level plus ten; the loop never goes past page 99.
+        // current level plus ten, or at page 99, the last one.
         for (maxIndex = 0; maxIndex < 100; ++maxIndex)
         {
             CreateMap(maxIndex);
             // Example: current level 35 breaks at maxIndex 5 (50 > 45), so pages 0 to 5 exist and
             // maxIndex is 5 after the break.
-            if (maxIndex >= 4 && (maxIndex * 10) > (currentLevel + 10)) break;
+            if (maxIndex == 99 || (maxIndex >= 4 && (maxIndex * 10) > (currentLevel + 10))) break;
         }
 
         Vector2 size = scrollContent.sizeDelta;

@@ -36,6 +36,7 @@ public class SoundManager : MonoBehaviour {
         }
 
         this.bgm.Stop();
+        this.isFadeout = false;
         this.bgm.clip = clip;
         this.bgm.loop = loop;
         this.bgm.volume = volume;

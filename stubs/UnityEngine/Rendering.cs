@@ -63,6 +63,8 @@ namespace UnityEngine
 			get => materials.Length > 0 ? materials[0] : null;
 			set { if (materials.Length == 0) materials = new Material[1]; materials[0] = value; }
 		}
+		/// <summary>No per-renderer copy is made here, so this is the same material.</summary>
+		public Material sharedMaterial => material;
 	}
 
 	public class MeshRenderer : Renderer { }

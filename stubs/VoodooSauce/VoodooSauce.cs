@@ -34,8 +34,15 @@ public static class VoodooSauce
 	/// <summary>No ad is shown here: the callback runs at once.</summary>
 	public static void ShowInterstitial(Action onClosed) { LastAd = "interstitial"; onClosed?.Invoke(); }
 
-	/// <summary>The video counts as watched to its end.</summary>
-	public static void ShowRewardedVideo(Action<bool> onClosed) { LastAd = "rewarded video (watched)"; onClosed?.Invoke(true); }
+	/// <summary>Set only by a test's own call: the player closes the video before its end.</summary>
+	public static bool RewardedVideoRefused;
+
+	/// <summary>The video counts as watched to its end, unless a test has it refused.</summary>
+	public static void ShowRewardedVideo(Action<bool> onClosed)
+	{
+		LastAd = RewardedVideoRefused ? "rewarded video (refused)" : "rewarded video (watched)";
+		onClosed?.Invoke(!RewardedVideoRefused);
+	}
 
 	public static void ShowGDPRBanner() { GdprBannerShown = true; }
 	public static void ShowGDPRSettings() { GdprSettingsShown = true; }

@@ -82,7 +82,7 @@ namespace ProGrids {
 				case SnapUnit.Millimeter:	return .001f;
 				case SnapUnit.Inch:			return .025399987f;
 				case SnapUnit.Foot:			return .30479999346328f;
-				case SnapUnit.Yard:			return 1.09361004829407f;
+				case SnapUnit.Yard:			return .9144f;
 				case SnapUnit.Parsec:		return 5f;
 			}
 
