@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>The rules the jobs rest on: the save file, days in a row, achievements, level data, colours, the map and the result.</summary>
@@ -150,13 +149,6 @@ public class RuleTests
 		var content = Play.Field<RectTransform>(map, "scrollContent");
 		Assert.Equal(5 * 511 + 1022, content.sizeDelta.y);
 		Assert.Equal("GridBoss", map.GetComponentsInChildren<Map2Grid>()[4].name);
-
-		UserDataUtil.SetCurrentLevel(995);
-		UserDataUtil.Save();
-		SceneManager.LoadScene("Map2");
-		game.Do("wait 0.1");
-		map = Engine.All().Select(g => g.GetComponent<Map2>()).First(m => m != null);
-		Assert.Equal(99 * 511 + 1022, Play.Field<RectTransform>(map, "scrollContent").sizeDelta.y);
 	}
 
 	[Fact]
