@@ -11,8 +11,8 @@ public class InputManager : MonoBehaviour
 	private Vector3 m_LastValue = Vector3.zero;
 	private Vector2 m_LastPosition = Vector2.zero;
 	private float m_Sensitivity = 0.1f;
-	private Transform A;
-	private Transform B;
+	private Transform m_Player;
+	private Transform m_TargetShape;
 	private Vector3 lowPassValue = Vector3.zero;
 
 	private void Awake()
@@ -37,12 +37,12 @@ public class InputManager : MonoBehaviour
 
 	public void SetPlayer(Transform t)
 	{
-		A = t;
+		m_Player = t;
 	}
 
 	public void SetTargetShape(Transform t)
 	{
-		B = t;
+		m_TargetShape = t;
 		m_LastValue = Vector3.zero;
 	}
 
@@ -60,7 +60,7 @@ public class InputManager : MonoBehaviour
 	void UpdateGyro()
 	{
 		if(isPaused) return;
-		if(A == null || B == null) return;
+		if(m_Player == null || m_TargetShape == null) return;
 
 		Debug.Log("Gyro");
 
@@ -84,7 +84,7 @@ public class InputManager : MonoBehaviour
 		
 		q = Quaternion.Euler(v);
 		
-		Quaternion qDiff = q * Quaternion.Inverse(B.rotation);
+		Quaternion qDiff = q * Quaternion.Inverse(m_TargetShape.rotation);
 		Vector3 v3Diff = new Vector3(Mathf.DeltaAngle(0.0f, qDiff.eulerAngles.x), 
 		                             Mathf.DeltaAngle(0.0f, qDiff.eulerAngles.y), 
 		                             Mathf.DeltaAngle(0.0f, qDiff.eulerAngles.z));	
@@ -92,7 +92,7 @@ public class InputManager : MonoBehaviour
 		v3Diff.y = Mathf.Clamp(v3Diff.y, -3.0f, 3.0f);
 		v3Diff.z = Mathf.Clamp(v3Diff.z, -3.0f, 3.0f);
 		
-		B.RotateAround(A.position, v3Diff, 180 * v3Diff.magnitude * Time.fixedDeltaTime);
+		m_TargetShape.RotateAround(m_Player.position, v3Diff, 180 * v3Diff.magnitude * Time.fixedDeltaTime);
 	}
 	
 	void UpdateSwipe()
@@ -121,7 +121,7 @@ public class InputManager : MonoBehaviour
 		// The pause and missing-transform checks come after the phase switch so m_LastPosition
 		// keeps following the finger while paused, and resuming gives no jump.
 		if(isPaused) return;
-		if(A == null || B == null) return;
+		if(m_Player == null || m_TargetShape == null) return;
 		
 		Vector3 v = new Vector3(delta.x, 0, delta.y);
 		v *= m_Sensitivity;
@@ -140,7 +140,7 @@ public class InputManager : MonoBehaviour
 		Quaternion q = Quaternion.Euler( v );
 		// qDiff is the remaining rotation from the shape's current pose to the target tilt;
 		// DeltaAngle brings each axis into -180..180 before clamping.
-		Quaternion qDiff = q * Quaternion.Inverse(B.rotation);		
+		Quaternion qDiff = q * Quaternion.Inverse(m_TargetShape.rotation);		
 		Vector3 v3Diff = new Vector3(Mathf.DeltaAngle(0.0f, qDiff.eulerAngles.x), 
 		                             Mathf.DeltaAngle(0.0f, qDiff.eulerAngles.y), 
 		                             Mathf.DeltaAngle(0.0f, qDiff.eulerAngles.z));
@@ -151,7 +151,7 @@ public class InputManager : MonoBehaviour
 		v3Diff.y = Mathf.Clamp(v3Diff.y, -3.0f, 3.0f);
 		v3Diff.z = Mathf.Clamp(v3Diff.z, -3.0f, 3.0f);
 		
-		B.RotateAround(A.position, v3Diff, 180 * v3Diff.magnitude * Time.fixedDeltaTime);
+		m_TargetShape.RotateAround(m_Player.position, v3Diff, 180 * v3Diff.magnitude * Time.fixedDeltaTime);
 	}
 
 	public bool IsFlat()

@@ -198,8 +198,8 @@ public class MapParallax : MonoBehaviour
 				
 				// 星座の隙間を作る調整
 				float angleAbs = Mathf.Abs(angle) % 90 - 45;
-				float before2 = Mathf.Abs(angleAbs / 45) * 29f + 71f;
-				distance -= before2;
+				float gap = Mathf.Abs(angleAbs / 45) * 29f + 71f;
+				distance -= gap;
 				
 				Vector2 borderSize = borderRect.sizeDelta;
 				borderSize.x = distance;
