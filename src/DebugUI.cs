@@ -35,7 +35,7 @@ public class DebugUI : MonoBehaviour
 
         // Appends to any inspector options, so index i means level i+1 only if the list starts
         // empty.
-        for (int i = 1; i <= 999; i++)
+        for (int i = Constant.MIN_LEVEL; i <= Constant.MAX_LEVEL; i++)
             m_LevelList.options.Add(new Dropdown.OptionData(string.Empty + i));
 
         // The panel starts active so the listeners get attached, then hides itself.
@@ -228,7 +228,7 @@ public class DebugUI : MonoBehaviour
         // reload.
         int level = int.Parse(m_LevelList.options[m_LevelList.value].text);
 
-        if (1 <= level && level <= 999)
+        if (Constant.MIN_LEVEL <= level && level <= Constant.MAX_LEVEL)
         {
             UserDataUtil.SetCurrentLevel(level,true);
             SceneManager.LoadScene("GameMain");

@@ -90,9 +90,9 @@ public class GameLogicContinuous : GameLogicBase
         // ステージのセットアップ
         level = UserDataUtil.GetCurrentLevel();
         // Level is clamped to 999, so a stored level above that still builds level 999.
-        if (level > 999)
+        if (level > Constant.MAX_LEVEL)
         {
-            level = 999;
+            level = Constant.MAX_LEVEL;
         }
         var stage = new GameObject("stage");
         gameContent.stageContinuous = stage.AddComponent<StageContinuous>();

@@ -111,16 +111,16 @@ public class GameLogicSeparated : GameLogicBase
         if (ABTest.IsMapEnabled())
         {
             // With the map the level range ends at 250; otherwise at 999.
-            if (m_Level > 250)
+            if (m_Level > Constant.MAX_LEVEL_MAP)
             {
-                m_Level = 250;
+                m_Level = Constant.MAX_LEVEL_MAP;
             }
         }
         else
         {
-            if (m_Level > 999)
+            if (m_Level > Constant.MAX_LEVEL)
             {
-                m_Level = 999;
+                m_Level = Constant.MAX_LEVEL;
             }
         }
         m_TempLevel = m_Level;
@@ -138,11 +138,11 @@ public class GameLogicSeparated : GameLogicBase
         int environmentId = UserDataUtil.GetEnvironmentId();
         // Environment 1 picks a material by level; any other id uses a fixed material named after
         // that environment.
-        string material = environmentId == 1 ? StageBuilder.GetMaterialType(m_Level) : "Environment" + environmentId;
+        string material = environmentId == Constant.DEFAULT_ENVIRONMENT_ID ? StageBuilder.GetMaterialType(m_Level) : "Environment" + environmentId;
         GameObject stage = gameContent.stageBuilder.Build(m_Level, beginningShapeIndex, ABTest.IsOverviewOfLevelEnabled(), material, OnShapeChanged, OnLand);
         gameContent.stage = stage.GetComponent<Stage>();
 
-        if (environmentId > 1)
+        if (environmentId > Constant.DEFAULT_ENVIRONMENT_ID)
         {
             gameContent.camaraControl.SetEnvironment(environmentId);
         }
@@ -361,12 +361,12 @@ public class GameLogicSeparated : GameLogicBase
                             int nextLevel = m_TempLevel + 1;
                             // Next is offered only for a level already unlocked and inside the
                             // map's range, e.g. after level 250 there is no next.
-                            gameContent.resultControl.Show(bCleared, true, nextLevel <= UserDataUtil.GetCurrentLevel() && nextLevel <= 250, m_TempLevel, reachingShapeIndex, shapeNum, gameContent.stage.GetMaterial(), tempScore, UserDataUtil.GetTempCrystalNum());
+                            gameContent.resultControl.Show(bCleared, true, nextLevel <= UserDataUtil.GetCurrentLevel() && nextLevel <= Constant.MAX_LEVEL_MAP, m_TempLevel, reachingShapeIndex, shapeNum, gameContent.stage.GetMaterial(), tempScore, UserDataUtil.GetTempCrystalNum());
                         }
                         else if (ABTest.IsMap2Enabled())
                         {
                             int nextLevel = m_TempLevel + 1;
-                            gameContent.resultControl.Show(bCleared, true, nextLevel <= UserDataUtil.GetCurrentLevel() && nextLevel <= 999, m_TempLevel, reachingShapeIndex, shapeNum, gameContent.stage.GetMaterial(), tempScore, UserDataUtil.GetTempCrystalNum());
+                            gameContent.resultControl.Show(bCleared, true, nextLevel <= UserDataUtil.GetCurrentLevel() && nextLevel <= Constant.MAX_LEVEL, m_TempLevel, reachingShapeIndex, shapeNum, gameContent.stage.GetMaterial(), tempScore, UserDataUtil.GetTempCrystalNum());
                         }
                         else
                         {

@@ -200,12 +200,12 @@ public class GameMain : MonoBehaviour
     {
         // Environment 1 takes its pattern from the level; any other id uses the name "Environment"
         // plus the id, e.g. 3 gives "Environment3".
-        string pattern = environmentId == 1 ? StageBuilder.GetMaterialType(gameLogic.GetLevel()) : "Environment" + environmentId;
+        string pattern = environmentId == Constant.DEFAULT_ENVIRONMENT_ID ? StageBuilder.GetMaterialType(gameLogic.GetLevel()) : "Environment" + environmentId;
         SetDebugStageMaterial(pattern);
 
         gameContent.hud.SetProgressColor(pattern);
 
-        if (environmentId > 1)
+        if (environmentId > Constant.DEFAULT_ENVIRONMENT_ID)
         {
             gameContent.camaraControl.SetEnvironment(environmentId);
         }

@@ -14,7 +14,7 @@ public class LevelInfo
     /// </summary>
     public bool HasPrev()
     {
-        return !(level <= 1);
+        return !(level <= Constant.MIN_LEVEL);
     }
 
     /// <summary>
@@ -23,7 +23,7 @@ public class LevelInfo
     /// </summary>
     public bool HasNext()
     {
-        return !(level >= 999);
+        return !(level >= Constant.MAX_LEVEL);
     }
 
     public void Increment()
@@ -33,9 +33,9 @@ public class LevelInfo
             return;
         }
 
-        if (level >= 999)
+        if (level >= Constant.MAX_LEVEL)
         {
-            level = 1;
+            level = Constant.MIN_LEVEL;
             difficulty++;
         }
         else
@@ -51,9 +51,9 @@ public class LevelInfo
             return;
         }
 
-        if (level <= 1)
+        if (level <= Constant.MIN_LEVEL)
         {
-            level = 999;
+            level = Constant.MAX_LEVEL;
             difficulty--;
         }
         else

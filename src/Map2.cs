@@ -136,10 +136,10 @@ public class Map2 : MonoBehaviour
         int levelIndex = (currentLevel - 1) / 10;
         // The divisor is the scrollable range, content height minus 1136. The view starts three
         // pages below the current page, clamped to 0..1.
-        float v = Mathf.Clamp01((MAP_HEIGHT + (levelIndex - 3) * MAP_HEIGHT) / ((maxIndex * MAP_HEIGHT) + 1022 - 1136));
+        float v = Mathf.Clamp01((MAP_HEIGHT + (levelIndex - 3) * MAP_HEIGHT) / ((maxIndex * MAP_HEIGHT) + 1022 - Constant.FIX_HEIGHT));
         // The tween target is the middle of the page holding the current level. Example: level 35
         // gives page 3, so 1788.5 / 2441 ≈ 0.73.
-        float v2 = Mathf.Clamp01((MAP_HEIGHT / 2 + (levelIndex) * MAP_HEIGHT) / ((maxIndex * MAP_HEIGHT) + 1022 - 1136));
+        float v2 = Mathf.Clamp01((MAP_HEIGHT / 2 + (levelIndex) * MAP_HEIGHT) / ((maxIndex * MAP_HEIGHT) + 1022 - Constant.FIX_HEIGHT));
         scrollRect.verticalNormalizedPosition = v;
 
         // Waits briefly, then eases the scroll from the start position up to the current page.
@@ -275,7 +275,7 @@ public class Map2 : MonoBehaviour
             // positionIndex only advances for created buttons, so after the first skipped child
             // every later child is skipped too.
             if (level > currentLevel) continue;
-            if (level > 999) continue;
+            if (level > Constant.MAX_LEVEL) continue;
 
             RectTransform positionRectTransform = position.GetComponent<RectTransform>();
             // Every fifth slot on a page uses the boss button.

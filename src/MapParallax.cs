@@ -99,9 +99,9 @@ public class MapParallax : MonoBehaviour
 		int currentLevel = UserDataUtil.GetCurrentLevel();
 		// The map holds only 250 grids, so a higher saved level is capped to index the last grid
 		// position.
-		if (currentLevel > 250)
+		if (currentLevel > Constant.MAX_LEVEL_MAP)
 		{
-			currentLevel = 250;
+			currentLevel = Constant.MAX_LEVEL_MAP;
 		}
 		
 		Vector2 size = scrollContent.sizeDelta;
@@ -156,7 +156,7 @@ public class MapParallax : MonoBehaviour
 		
 		// Grids are created in level order so that mapGrids[level - 1] is that level's grid;
 		// OnGridClick relies on this.
-		for (int index = 0; index < 250; index++)
+		for (int index = 0; index < Constant.MAX_LEVEL_MAP; index++)
 		{
 			int level = index + 1;
 			

@@ -39,11 +39,11 @@ public class ProgressGauge : MonoBehaviour {
         if (ABTest.IsMapEnabled())
         {
             // With the map on, no next level is shown at 250 or above; otherwise the cap is 999.
-            m_NextLevel.text = level < 250 ? string.Empty + (level + 1) : string.Empty;
+            m_NextLevel.text = level < Constant.MAX_LEVEL_MAP ? string.Empty + (level + 1) : string.Empty;
         }
         else
         {
-            m_NextLevel.text = level < 999 ? string.Empty + (level + 1) : string.Empty;
+            m_NextLevel.text = level < Constant.MAX_LEVEL ? string.Empty + (level + 1) : string.Empty;
         }
 
         Color color = Constant.GetColor(materialType);

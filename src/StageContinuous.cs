@@ -105,7 +105,7 @@ public class StageContinuous : MonoBehaviour
     /// </summary>
     private bool IsFinalShape(int level, int index)
     {
-        return level == 999 && index == 3;
+        return level == Constant.MAX_LEVEL && index == 3;
     }
 
     /// <summary>

@@ -91,13 +91,13 @@ public class UserDataUtil : MonoBehaviour
 		public int recover_time;
 		public int result_ads_num;
 		public int review_status;
-		public UserLevelData[] user_level_data = new UserLevelData[999];
+		public UserLevelData[] user_level_data = new UserLevelData[Constant.MAX_LEVEL];
 		public bool isNoAdsAndInfiniteBalls;
 		public bool replay_enabled = true;
 		public bool bgm_enabled = true;
 		public bool se_enabled = true;
-		public int ball_num = 15;
-		public int[] unlocked_time_list = new int[999];
+		public int ball_num = Constant.INITIAL_BALL_NUM;
+		public int[] unlocked_time_list = new int[Constant.MAX_LEVEL];
 		public int lastSelectBallAt;
 		public int lastPlayedAt;
 		public int crystalNum;
@@ -127,7 +127,7 @@ public class UserDataUtil : MonoBehaviour
 		public int consecutiveDays = 1;
 		public List<UserLevelDataV3> userLevelDataListV3 = new List<UserLevelDataV3>();
 
-		public int environmentId = 1;
+		public int environmentId = Constant.DEFAULT_ENVIRONMENT_ID;
 
 	}
 
