@@ -123,13 +123,13 @@ public class AchievementUtil : MonoBehaviour
                 return 0.0f;
             case Constant.AchievementCondition.PickupXGems:
                 // Example: 12 gems against a goal of 30 gives 0.4; 45 gems gives 1.
-                return Mathf.Clamp01((float)UserDataUtil.GetCrystalNum() / (float)achievement.Value.param1);
+                return Mathf.Clamp01((float)UserDataUtil.GetCrystalNum() / achievement.Value.param1);
             case Constant.AchievementCondition.PlayXDays:
-                return Mathf.Clamp01((float)UserDataUtil.GetConsecutiveDays() / (float)achievement.Value.param1);
+                return Mathf.Clamp01((float)UserDataUtil.GetConsecutiveDays() / achievement.Value.param1);
             case Constant.AchievementCondition.PlayXGames:
-                return Mathf.Clamp01((float)UserDataUtil.GetPlayCount() / (float)achievement.Value.param1);
+                return Mathf.Clamp01((float)UserDataUtil.GetPlayCount() / achievement.Value.param1);
             case Constant.AchievementCondition.Score:
-                return Mathf.Clamp01((float)UserDataUtil.GetBestScore() / (float)achievement.Value.param1);
+                return Mathf.Clamp01((float)UserDataUtil.GetBestScore() / achievement.Value.param1);
         }
 
         return 0.0f;

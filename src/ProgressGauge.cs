@@ -64,7 +64,7 @@ public class ProgressGauge : MonoBehaviour {
             m_RightOctagon.color = m_BackBar.color;
 
         // max of 0 with a non-zero val divides to infinity or NaN, so callers need max above 0.
-        m_FrontBar.fillAmount = (float)val / (float)max;
+        m_FrontBar.fillAmount = (float)val / max;
 
         m_Value = val;
         m_Max = max;

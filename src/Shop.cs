@@ -44,7 +44,7 @@ public class Shop : MonoBehaviour {
 			}
 			// The result is discarded; only the side effect on saved achievement state is wanted
 			// here, and the state is written once by the Save that follows.
-			List<Constant.AchievementData> _ = AchievementUtil.UpdateAchievement();
+			AchievementUtil.UpdateAchievement();
 		}
 		UserDataUtil.Save();
 
@@ -64,7 +64,7 @@ public class Shop : MonoBehaviour {
 			if (cnt % 3 == 0) {
 				lastY += INTERVAL_Y;
 			}
-			GameObject achievementCellObject = (GameObject)Instantiate(m_AchievementCell, m_Wrap.gameObject.transform);
+			GameObject achievementCellObject = Instantiate(m_AchievementCell, m_Wrap.gameObject.transform);
 			RectTransform achievementCellRectTransform = achievementCellObject.GetComponent<RectTransform>();
 			// Columns map to -1, 0, 1, centering three cells per row; e.g. cell 4 sits at x = 0, y
 			// = 1 * -210 - 250 = -460.

@@ -53,7 +53,7 @@ public class ShopB : MonoBehaviour {
 			if (cnt % 3 == 0) {
 				lastY += INTERVAL_Y;
 			}
-			GameObject achievementCellObject = (GameObject)Instantiate(m_AchievementCell, wrap);
+			GameObject achievementCellObject = Instantiate(m_AchievementCell, wrap);
 			RectTransform achievementCellRectTransform = achievementCellObject.GetComponent<RectTransform>();
 			// Three columns at -1, 0, 1 times the spacing; e.g. cell 5 sits at x = 210, y = 1 *
 			// -210 - 110 = -320.
@@ -87,7 +87,7 @@ public class ShopB : MonoBehaviour {
 			}
 			// The return value is discarded; only the change to saved achievement state matters
 			// before Save.
-			List<Constant.AchievementData> _ = AchievementUtil.UpdateAchievement();
+			AchievementUtil.UpdateAchievement();
 		}
 		UserDataUtil.Save();
 

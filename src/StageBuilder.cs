@@ -145,7 +145,7 @@ public class StageBuilder : MonoBehaviour {
 		if (asset == null) {
 			Debug.LogError("Shape not found." + "name=" + name);
 		}
-		GameObject shapeObject = (GameObject)GameObject.Instantiate(asset, parent.transform);
+		GameObject shapeObject = GameObject.Instantiate(asset, parent.transform);
 
 		foreach (MeshRenderer meshRenderer in shapeObject.GetComponentsInChildren<MeshRenderer>()) {
 			// Shadows are turned off on iPhone X sized screens.
