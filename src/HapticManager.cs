@@ -44,27 +44,27 @@ public class HapticManager : MonoBehaviour
                 break;
 
             case HapticManager.Type.Light:
-                HapticFeedback.PlayHapticVibration(global::HapticFeedback.ImpactFeedback.Light);
+                HapticFeedback.PlayHapticVibration(HapticFeedback.ImpactFeedback.Light);
                 break;
 
             case HapticManager.Type.Midium:
-                HapticFeedback.PlayHapticVibration(global::HapticFeedback.ImpactFeedback.Midium);
+                HapticFeedback.PlayHapticVibration(HapticFeedback.ImpactFeedback.Midium);
                 break;
 
             case HapticManager.Type.Heavy:
-                HapticFeedback.PlayHapticVibration(global::HapticFeedback.ImpactFeedback.Heavy);
+                HapticFeedback.PlayHapticVibration(HapticFeedback.ImpactFeedback.Heavy);
                 break;
 
             case HapticManager.Type.Success:
-                HapticFeedback.PlayNotification(global::HapticFeedback.NotificationFeedback.Success);
+                HapticFeedback.PlayNotification(HapticFeedback.NotificationFeedback.Success);
                 break;
 
             case HapticManager.Type.Error:
-                HapticFeedback.PlayNotification(global::HapticFeedback.NotificationFeedback.Error);
+                HapticFeedback.PlayNotification(HapticFeedback.NotificationFeedback.Error);
                 break;
 
             case HapticManager.Type.Warning:
-                HapticFeedback.PlayNotification(global::HapticFeedback.NotificationFeedback.Warning);
+                HapticFeedback.PlayNotification(HapticFeedback.NotificationFeedback.Warning);
                 break;
 
         }
